@@ -1,0 +1,7 @@
+namespace Bowser
+{
+    public interface IHandAttachmentVisibilityDataSource
+    {
+        bool IsHandAttachmentVisible(Handedness handedness);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Bowser.Interaction
+{
+    public class ClickEventArgs
+    {
+        public PointerData pointer;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Bowser.Interaction
+{
+    public interface IPointerActiveBlocker
+    {
+        bool IsPointerActive(PointerData pointerData, PointerInteractionType interactionType);
+    }
+}

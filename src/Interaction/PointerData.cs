@@ -1,0 +1,7 @@
+namespace Bowser.Interaction
+{
+    public class PointerData
+    {
+        public PointerDeviceType pointerDeviceType;
+    }
+}

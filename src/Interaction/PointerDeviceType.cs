@@ -1,0 +1,12 @@
+namespace Bowser.Interaction
+{
+    public enum PointerDeviceType
+    {
+        Left,
+        Right,
+        /// <summary>
+        /// A pointer on no hand.
+        /// </summary>
+        Other
+    }
+}
