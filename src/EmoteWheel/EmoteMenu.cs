@@ -115,6 +115,8 @@ namespace Bowser.EmoteWheel
                     var actorNumber = playerManager.LocalPlayerActorNumber;
                     OnEmoteButtonPressed(actorNumber, device, emote);
                 };
+                emote.onEmoteButtonPressed += (player, device) =>
+                    OnEmoteButtonPressed(playerManager.LocalPlayerActorNumber, device, emote);
             }
 
             wristMenuBlockerHandler.AddBlocker(this);
@@ -140,9 +142,9 @@ namespace Bowser.EmoteWheel
         /// </summary>
         public void Tick()
         {
-            // Re-enables only once the timer crosses below zero, so an exact zero after
-            // subtraction keeps the buttons grey until the next emote.
-            if (data.timeSinceLastEmote > 0)
+            // Counts down from zero too, so a timer that lands on exactly zero, or a zero cooldown,
+            // still crosses below it and re-enables the buttons.
+            if (data.timeSinceLastEmote >= 0)
             {
                 data.timeSinceLastEmote -= Time.deltaTime;
                 if (data.timeSinceLastEmote < 0)

@@ -3,8 +3,8 @@ using Bowser.EmoteWheel;
 namespace Bowser.Interaction
 {
     /// <summary>
-    /// Blocks any pointer that is not on the hand wearing the open menu, so the wrist hand cannot
-    /// click its own buttons.
+    /// Keeps every pointer active except the one on the hand wearing the open menu, so the wrist
+    /// hand cannot click its own buttons.
     /// </summary>
     public class EmoteMenuPointerBlocker : ILogicLifecycle<EmoteMenuPointerBlocker>, IPointerActiveBlocker
     {
@@ -27,8 +27,8 @@ namespace Bowser.Interaction
         { }
 
         /// <summary>
-        /// Returns true when the pointer should be blocked; with the menu closed OpenInHand is
-        /// Invalid, so both hands are blocked.
+        /// Returns true when the pointer stays active; with the menu closed OpenInHand is Invalid,
+        /// so both hands are active.
         /// </summary>
         public bool IsPointerActive(PointerData pointerData, PointerInteractionType interactionType)
         {
@@ -41,7 +41,7 @@ namespace Bowser.Interaction
                 case PointerDeviceType.Right:
                     handBlocked = emoteMenu.OpenInHand != Handedness.Right;
                     break;
-                // Devices other than the two hands are always blocked.
+                // Devices other than the two hands are always active.
                 default:
                     handBlocked = true;
                     break;
