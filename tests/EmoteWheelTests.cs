@@ -143,7 +143,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheOpenWheelBlocksTheWristMenuUntilDestroyedAfterWhichClicksSendNothing()
+        public void TheOpenWheelBlocksTheWristMenuUntilDestroyedAfterWhichNoPressSends()
         {
             var menu = Start();
             Assert.False(scene.wheel.WristMenuBlockerHandler.IsWristMenuBlocked);
@@ -153,6 +153,7 @@ namespace Tests
             scene.wheel.SendMessage("OnDestroy");
             Assert.False(scene.wheel.WristMenuBlockerHandler.IsWristMenuBlocked);
             scene.menuData.emotes[0].selectableButton.Click(rightPointer);
+            scene.menuData.emotes[0].TriggerEmoteButtonPressed(scene.localPlayer, TELDEREX_Device.RIGHT_HAND);
             Assert.Null(Playing());
             Assert.DoesNotContain("Emote tracked", log.ToString());
         }

@@ -131,6 +131,8 @@ namespace Bowser.EmoteWheel
                 {
                     t.selectableButton.Cleanup();
                 }
+
+                t.onEmoteButtonPressed = null;
             }
 
             wristMenuBlockerHandler.RemoveBlocker(this);
