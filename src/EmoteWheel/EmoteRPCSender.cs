@@ -6,7 +6,7 @@ namespace Bowser.EmoteWheel
     public interface IEmoteRPCSender
     {
         void OnEmoteButtonPressed(int actorNumber, int hand, int selectedEmote);
-        void SetFeedbackListener(IEmoteSpawnerRPCListener skippingStoneRPCListener);
+        void SetFeedbackListener(IEmoteSpawnerRPCListener listener);
         bool IsPhotonViewMine();
     }
 
@@ -16,11 +16,11 @@ namespace Bowser.EmoteWheel
     /// </summary>
     public class EmoteRPCSender : BowserRPCSenderBase, IEmoteRPCSender
     {
-        IEmoteSpawnerRPCListener emoteSpawnerRPCListenerRPCListener;
+        IEmoteSpawnerRPCListener emoteSpawnerRPCListener;
 
         public void SetFeedbackListener(IEmoteSpawnerRPCListener listener)
         {
-            emoteSpawnerRPCListenerRPCListener = listener;
+            emoteSpawnerRPCListener = listener;
         }
 
         public bool IsPhotonViewMine()
@@ -36,7 +36,7 @@ namespace Bowser.EmoteWheel
         public void BowserSpawnEmoteRPC(int actorNumber, int hand, int selectedEmote)
         {
            // The hand travels as an int and is cast back to TELDEREX_Device here.
-           emoteSpawnerRPCListenerRPCListener.SpawnEmote(actorNumber, (TELDEREX_Device)hand, selectedEmote);
+           emoteSpawnerRPCListener.SpawnEmote(actorNumber, (TELDEREX_Device)hand, selectedEmote);
         }
 
         public void OnEmoteButtonPressed(int actorNumber, int hand, int selectedEmote)
