@@ -125,14 +125,14 @@ namespace Bowser.EmoteWheel
 
         public void End()
         {
-            foreach (var t in data.emotes)
+            foreach (var emote in data.emotes)
             {
-                if (t.selectableButton != null)
+                if (emote.selectableButton != null)
                 {
-                    t.selectableButton.Cleanup();
+                    emote.selectableButton.Cleanup();
                 }
 
-                t.onEmoteButtonPressed = null;
+                emote.onEmoteButtonPressed = null;
             }
 
             wristMenuBlockerHandler.RemoveBlocker(this);
@@ -179,7 +179,7 @@ namespace Bowser.EmoteWheel
             // primary triggers count.
             var isControllingHandTracking = BowserXR.GetLatestControllerType() ==
                                             ControllerType.TELDEREX_CONTROLLER_HAND_TRACKING;
-            var isLeftHandHoldingGrabbable = isControllingHandTracking && BowserXR.GetDeviceBool(TELDEREX_Device.LEFT_HAND,
+            var isLeftHandTrackingPainting = isControllingHandTracking && BowserXR.GetDeviceBool(TELDEREX_Device.LEFT_HAND,
                 TELDEREX_Bool.TELDEREX_BOOL_LEFT_HAND_TRACKING_PAINTING);
             var isLeftPressed = !isControllingHandTracking && BowserXR.GetDeviceBool(TELDEREX_Device.LEFT_HAND,
                 TELDEREX_Bool.TELDEREX_BOOL_IS_PRIMARY_TRIGGER_PRESSED);
@@ -227,7 +227,7 @@ namespace Bowser.EmoteWheel
                 return toReturn;
             }
 
-            if (isLeftHandHoldingGrabbable || isLeftPressed)
+            if (isLeftHandTrackingPainting || isLeftPressed)
             {
                 toReturn = TELDEREX_Device.LEFT_HAND;
                 currentMenuHand = toReturn;
@@ -267,7 +267,7 @@ namespace Bowser.EmoteWheel
 
         void Hide()
         {
-            DetachToWrist();
+            DetachFromWrist();
             data.attachedToHand = Handedness.Invalid;
             triggerHandler.OnEmoteMenuHidden(data.transform);
 
@@ -304,7 +304,7 @@ namespace Bowser.EmoteWheel
             dataTransform.transform.localRotation = Quaternion.identity;
         }
 
-        void DetachToWrist()
+        void DetachFromWrist()
         {
             data.transform.SetParent(null);
         }
