@@ -301,7 +301,7 @@ namespace Bowser.EmoteWheel
             dataTransform.SetParent(attachPoint);
             dataTransform.localPosition = Vector3.zero;
 
-            dataTransform.transform.localRotation = Quaternion.identity;
+            dataTransform.localRotation = Quaternion.identity;
         }
 
         void DetachFromWrist()
