@@ -32,21 +32,21 @@ namespace Bowser.Interaction
         /// </summary>
         public bool IsPointerActive(PointerData pointerData, PointerInteractionType interactionType)
         {
-            bool handBlocked;
+            bool pointerActive;
             switch (pointerData.pointerDeviceType)
             {
                 case PointerDeviceType.Left:
-                    handBlocked = emoteMenu.OpenInHand != Handedness.Left;
+                    pointerActive = emoteMenu.OpenInHand != Handedness.Left;
                     break;
                 case PointerDeviceType.Right:
-                    handBlocked = emoteMenu.OpenInHand != Handedness.Right;
+                    pointerActive = emoteMenu.OpenInHand != Handedness.Right;
                     break;
                 // Devices other than the two hands are always active.
                 default:
-                    handBlocked = true;
+                    pointerActive = true;
                     break;
             }
-            return handBlocked;
+            return pointerActive;
         }
     }
 }
